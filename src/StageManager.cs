@@ -235,10 +235,10 @@ public class StageManager : MonoBehaviour {
     public void SetJumpStage() {
         _isJumpMode = true;
         
-        // Layout 0 and the prepared next layout are put back under _allFieldObj and hidden before
-        // a new layout is chosen.
-        _groundInfos[0].transform.parent = _allFieldObj.transform;
-        _groundInfos[0].gameObject.SetActive(false);
+        // The layout in play and the prepared next layout are put back under _allFieldObj and
+        // hidden before a new layout is chosen.
+        _groundInfos[_curFieldIndex].transform.parent = _allFieldObj.transform;
+        _groundInfos[_curFieldIndex].gameObject.SetActive(false);
         _groundInfos[_nextFieldIndex].transform.parent = _allFieldObj.transform;
         _groundInfos[_nextFieldIndex].gameObject.SetActive(false);
 
