@@ -33,6 +33,10 @@ public static class Program {
 			Console.WriteLine ("no scene: start with endless, stage or select");
 			return;
 		}
+		if (_gameManager != null && (_words [0] is "miss" or "giveup" ? !_gameManager._isStageMode : _words [0] == "jump" && _gameManager._isStageMode)) {
+			Console.WriteLine ("ignored: " + _words [0] + " is for the other mode");
+			return;
+		}
 		switch (_words [0]) {
 		case "endless":
 			Scene.Load (false);
@@ -55,8 +59,8 @@ public static class Program {
 		case "in":
 		case "miss":
 			// A landing follows a shot, and the player can only shoot while putting is on.
-			if (!_gameManager._isCanPutting || (_words [0] == "miss" && !_gameManager._isStageMode)) {
-				Console.WriteLine ("ignored: " + (_gameManager._isCanPutting ? "a miss is for stage mode" : "no shot in play"));
+			if (!_gameManager._isCanPutting) {
+				Console.WriteLine ("ignored: no shot in play");
 				return;
 			}
 			_gameManager._isCanPutting = false;
