@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// The host: reads one event a line from standard input, delivers it to the game as the player's
@@ -137,7 +138,7 @@ public static class Program {
 			return string.Join (" | ", _parts);
 		}
 		if (_gameManager._isStageMode) {
-			_parts.Add ("stage mode, stage " + StageSelectManager._instance._readyStage);
+			_parts.Add ("stage mode, stage " + _stageSelectManager._readyStage);
 			if (_stageModeManager._fields != null && _stageModeManager._curField < _stageModeManager._fields.Length) {
 				_parts.Add (string.Format ("hole {0} of {1}: layout {2}, hole at {3}", _stageModeManager._curField + 1, _stageModeManager._fields.Length, _stageModeManager._fields [_stageModeManager._curField], _stageModeManager.GetHolePos ()));
 			}
@@ -146,12 +147,7 @@ public static class Program {
 			_parts.Add ("endless, stage " + _stageManager._curStage);
 			_parts.Add (string.Format ("layout {0}, hole at {1}", _stageManager._curFieldIndex, _stageManager.GetHolePos ()));
 		}
-		List<string> _field = new List<string> ();
-		foreach (GroundInfo _ground in _stageManager._groundInfos) {
-			if (_ground.gameObject.activeSelf && _ground.transform.parent == _stageManager._fieldObj.transform) {
-				_field.Add (string.Format ("{0}@{1:F1}", _ground._groundNum, _ground.transform.position.x));
-			}
-		}
+		IEnumerable<string> _field = OnField ().Select (g => string.Format ("{0}@{1:F1}", g._groundNum, g.transform.position.x));
 		_parts.Add (string.Format ("field x {0:F1} [{1}]", _stageManager._fieldObj.transform.position.x, string.Join (" ", _field)));
 		_parts.Add (_stageManager._isWindy ? string.Format ("wind {0} {1}{2}", _stageManager._windDirectionType, _stageManager._windForce, _stageManager._windCollider.enabled ? " (on)" : "") : "calm");
 		_parts.Add ("score " + _gameManager._score);
@@ -173,6 +169,15 @@ public static class Program {
 			_parts.Add ("medals " + DataIOUtil.GetMedal ());
 		}
 		return string.Join (" | ", _parts);
+	}
+
+	/// <summary>
+	/// The active layouts on the field, left to right.
+	/// </summary>
+	public static GroundInfo[] OnField () {
+		StageManager _stageManager = GameManager._instance._stageManager;
+		return _stageManager._groundInfos.Where (g => g.gameObject.activeSelf && g.transform.parent == _stageManager._fieldObj.transform)
+			.OrderBy (g => g.transform.position.x).ToArray ();
 	}
 
 	static string Shown (params GameObject[][] _groups) {

@@ -1,15 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Linq;
 using Xunit;
 
 public class EndlessTests : GameTest {
-
-	// The active layouts on the field, left to right.
-	static GroundInfo[] OnField () {
-		return Stage._groundInfos.Where (g => g.gameObject.activeSelf && g.transform.parent == Stage._fieldObj.transform)
-			.OrderBy (g => g.transform.position.x).ToArray ();
-	}
 
 	static Vector3 Tee (int _layout) {
 		return Stage._groundInfos [_layout]._startPos.position;
@@ -22,7 +15,7 @@ public class EndlessTests : GameTest {
 		Assert.False (GameManager._isFirstStart);
 		Assert.Equal (0, Stage._curFieldIndex);
 		Assert.Equal (1, Stage._curStage);
-		GroundInfo[] _field = OnField ();
+		GroundInfo[] _field = Program.OnField ();
 		Assert.Equal (2, _field.Length);
 		Assert.Equal (0, _field [0]._groundNum);
 		AssertNear (20f, _field [1].transform.position.x);
@@ -35,14 +28,14 @@ public class EndlessTests : GameTest {
 	public void TheNextHoleSlidesTheFieldAndPreparesANewLayout () {
 		PlayerPrefs.SetInt ("PLAY_COUNT_FOR_FLOW", 1);
 		Play ("endless");
-		int _next = OnField () [1]._groundNum;
+		int _next = Program.OnField () [1]._groundNum;
 
 		Play ("in");
 
 		AssertNear (-20f, Stage._fieldObj.transform.position.x);
 		Assert.Equal (_next, Stage._curFieldIndex);
 		Assert.Equal (2, Stage._curStage);
-		GroundInfo[] _field = OnField ();
+		GroundInfo[] _field = Program.OnField ();
 		Assert.Equal (2, _field.Length);
 		Assert.Equal (_next, _field [0]._groundNum);
 		AssertNear (20f, _field [1].transform.position.x);
@@ -110,7 +103,7 @@ public class EndlessTests : GameTest {
 
 		Assert.Equal (30, Game._score);
 		Assert.Equal (31, Stage._curStage);
-		GroundInfo[] _field = OnField ();
+		GroundInfo[] _field = Program.OnField ();
 		Assert.Equal (2, _field.Length);
 		Assert.Equal (Stage._curFieldIndex, _field [0]._groundNum);
 		AssertNear (0f, _field [0].transform.position.x);
