@@ -38,8 +38,7 @@ public class StageSelectManager : MonoBehaviour {
         }
         else
         {
-			// Any perfect value other than "TRUE" or "FALSE" leaves both mission markers as they
-			// were.
+			// A stage never cleared has neither perfect value and shows neither mission marker.
 			switch (DataIOUtil.GetCurStageClearPerfectValue (_stageId)) {
 			case "TRUE":
 				_missionCompleteObj.SetActive (true);
@@ -48,6 +47,10 @@ public class StageSelectManager : MonoBehaviour {
 			case "FALSE":
 				_missionCompleteObj.SetActive (false);
 				_missionFailObj.SetActive (true);
+				break;
+			default:
+				_missionCompleteObj.SetActive (false);
+				_missionFailObj.SetActive (false);
 				break;
 			}
 			_stageNumText.text = string.Format ("# {0}", _stageId + 1);

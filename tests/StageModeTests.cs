@@ -208,5 +208,9 @@ public class StageModeTests : GameTest {
 		Play ("stage", "in", "in", "in", "select 0");
 		Assert.True (Select._missionCompleteObj.activeSelf);
 		Assert.False (Select._missionFailObj.activeSelf);
+
+		Play ("select 1");
+		Assert.False (Select._missionCompleteObj.activeSelf);
+		Assert.False (Select._missionFailObj.activeSelf);
 	}
 }
