@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Color = UnityEngine.Color;
-using Vector3 = UnityEngine.Vector3;
 
 public class StageManager : MonoBehaviour {
     public GameManager _gameManager;
