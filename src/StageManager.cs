@@ -690,18 +690,15 @@ public class StageManager : MonoBehaviour {
     /// speed 0.
     /// </summary>
     private void SetWind(bool _isWindy, int _power) {
-        const bool _true = true;
-        const bool _false = false;
-
         switch (_isWindy) {
-            case _false:
+            case false:
                 _windForce = 0f;
                 _cloudManager.SetCloudSpeed(0, E.WIND_DIRECTION_TYPE.LEFT);
                 _particleManager.CoSetWind(E.WIND_DIRECTION_TYPE.LEFT, 0);
                 this._isWindy = false;
                 break;
 
-            case _true:
+            case true:
                 _tempInt = Random.Range(0, 2);
                 switch (_tempInt) {
                     case 0:
@@ -820,15 +817,12 @@ public class StageManager : MonoBehaviour {
     }
 
     public void SetPlayerVisible(bool _isVisible) {
-        const bool _true = true;
-        const bool _false = false;
-
         switch (_isVisible) {
-            case _false:
+            case false:
                 _playerMaterial.color = _invisibleColor;
                 break;
 
-            case _true:
+            case true:
                 StartCoroutine(CoSetVisiblePlayer());
                 break;
         }
