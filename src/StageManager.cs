@@ -416,7 +416,6 @@ public class StageManager : MonoBehaviour {
             SoundManager._instance.SetWaterfallSound(false);
         }
 
-        float _t = 0f;
         Vector3 _fieldPos = Vector3.zero;
         // Each hole moves the field 20 units left, matching the 20-unit spacing used when layouts
         // are placed.
@@ -430,7 +429,6 @@ public class StageManager : MonoBehaviour {
         // This is exponential easing toward _endX at 3.5 per second. It stops within 0.05 rather
         // than waiting for an exact match.
         while (Mathf.Abs(_endX - _fieldPos.x) > 0.05f) {
-            _t += Time.deltaTime;
             _fieldPos = _fieldObj.transform.position;
             _fieldPos.x = Mathf.Lerp(_fieldPos.x, _endX, 3.5f * Time.deltaTime);
             _fieldObj.transform.position = _fieldPos;

@@ -160,7 +160,6 @@ public class StageModeManager : MonoBehaviour {
 			SoundManager._instance.SetWaterfallSound (false);
 		}
 
-		float _t = 0f;
 		Vector3 _fieldPos = Vector3.zero;
 		// The field moves 20 units further left per hole, and _startX carries the running target.
 		// After the second hole is cleared the target x is -40.
@@ -176,7 +175,6 @@ public class StageModeManager : MonoBehaviour {
 		// Lerp toward the target only gets close, so the loop stops within 0.05 units of it. The
 		// field is never set exactly onto the target.
 		while (Mathf.Abs(_endX - _fieldPos.x)  > 0.05f) {
-			_t += Time.deltaTime;
 			_fieldPos = _stageManager._fieldObj.transform.position;
 			_fieldPos.x = Mathf.Lerp (_fieldPos.x, _endX, 3.5f * Time.deltaTime);
 			_stageManager._fieldObj.transform.position = _fieldPos;
