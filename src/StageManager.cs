@@ -406,7 +406,7 @@ public class StageManager : MonoBehaviour {
         
         // The outgoing index is saved so that layout can be taken back from _fieldObj once the
         // slide ends.
-        var _tempInt = _curFieldIndex;
+        var _prevFieldIndex = _curFieldIndex;
         _curFieldIndex = _nextFieldIndex;
         
         if (GLManager.fieldDataTableList[_curFieldIndex]["field_waterfall"].ToString().Equals("1")) {
@@ -436,7 +436,7 @@ public class StageManager : MonoBehaviour {
             yield return null;
         }
         
-        _groundInfos[_tempInt].transform.parent = _allFieldObj.transform;
+        _groundInfos[_prevFieldIndex].transform.parent = _allFieldObj.transform;
         
         _startPos = _groundInfos[_curFieldIndex]._startPos.position;
         _startPos.z += 1;
