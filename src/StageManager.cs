@@ -153,7 +153,7 @@ public class StageManager : MonoBehaviour {
             for (var i = 0; i < GLManager.expertStageDataTableList.Count; i++) {
                 // Uses the first row whose stage_maximum is at least the current stage. If no row
                 // qualifies, the field defaults from the declarations stay in force.
-                if (!(int.Parse(GLManager.expertStageDataTableList[i]["stage_maximum"].ToString()) >= _curStage))
+                if (int.Parse(GLManager.expertStageDataTableList[i]["stage_maximum"].ToString()) < _curStage)
                     continue;
                 _stageGroupId = i;
                 _stageMaximum = int.Parse(GLManager.expertStageDataTableList[i]["stage_maximum"].ToString());
@@ -174,7 +174,7 @@ public class StageManager : MonoBehaviour {
         }
         else {
             for (var i = 0; i < GLManager.stageDataTableList.Count; i++) {
-                if (!(int.Parse(GLManager.stageDataTableList[i]["stage_maximum"].ToString()) >= _curStage))
+                if (int.Parse(GLManager.stageDataTableList[i]["stage_maximum"].ToString()) < _curStage)
                     continue;
                 _stageGroupId = i;
                 _stageMaximum = int.Parse(GLManager.stageDataTableList[i]["stage_maximum"].ToString());
@@ -259,14 +259,14 @@ public class StageManager : MonoBehaviour {
             if (_tempScore >= _loopStartStage) {
                 // In loop mode, the first row reaching stage 70 is also remembered as the group to
                 // wrap back to.
-                if (!(int.Parse(GLManager.jumpStageDataTableList[i]["stage_maximum"].ToString()) >= _loopStartStage)) {
+                if (int.Parse(GLManager.jumpStageDataTableList[i]["stage_maximum"].ToString()) < _loopStartStage) {
                     continue;
                 }
 
                 _jumpLoopStartStageGroupId = i;
             }
             else {
-                if (!(int.Parse(GLManager.jumpStageDataTableList[i]["stage_maximum"].ToString()) >= _tempScore))
+                if (int.Parse(GLManager.jumpStageDataTableList[i]["stage_maximum"].ToString()) < _tempScore)
                     continue;
             }
 
